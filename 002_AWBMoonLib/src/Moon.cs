@@ -14,7 +14,7 @@ namespace AWBMoonLib
         private const double gRADS = Math.PI / 180d;
 
         private readonly Calculatiions calc = new Calculatiions();
-        private readonly Calendar cal = new Calendar();
+        private readonly AWBLibrary.Calendar cal = new AWBLibrary.Calendar();
 
         public enum MoonEventCalcResult
         {

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using System.Globalization;
-using VALRILINLibrary;
+using AWBLibrary;
 
 namespace QualeNor
 {
@@ -39,7 +39,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
                 throw;
             }
         }
@@ -67,7 +67,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
                 throw;
             }
         }
@@ -159,7 +159,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
                 throw;
             }
         }

@@ -1,6 +1,6 @@
 using System;
 using Microsoft.VisualBasic;
-using VALRILINLibrary;
+using AWBLibrary;
 using System.Reflection;
 
 namespace QualeNor
@@ -425,7 +425,7 @@ namespace QualeNor
 
                 //'  transformation  into ecliptical coordinates
 
-                var EclObl = Obliquity.ObliquityOfEcliptic(pJulianDt, GTypes.ApparentOrMean.Apparent) * GTypes.PI / 180.0;
+                var EclObl = Obliquity.ObliquityOfEcliptic(pJulianDt, SiderialTime.ApparentOrMean.Apparent) * GTypes.PI / 180.0;
 
                 // pJulianDt is passed by ref, so anything NutationInLongitude does to it would
                 // carry into later uses in this method.
@@ -456,14 +456,14 @@ namespace QualeNor
                         // Sun spans about 0.5244°. Mercury's 0.0018667° is 6.72″, and Jupiter's
                         // 0.0546889° is 196.9″.
                         SunSize = 0.5331277777777778 / T;
-                        SunSizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(SunSize);
+                        SunSizeStr = ConvertDatesTimes.ConvertDegreesToDMS(SunSize);
                         SunMag = -26.7;
                         SunDist = T;
                         SunPhase = h0;
                         break;
                     case GTypes.EPlanet.Mercury:
                         MercurySize = 1.8666666666666666E-03 / T;
-                        MercurySizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(MercurySize);
+                        MercurySizeStr = ConvertDatesTimes.ConvertDegreesToDMS(MercurySize);
                         // This is the magnitude model: a base value, plus 5·log10(Sun distance ×
                         // Earth distance), plus a polynomial in the phase angle in degrees. Either
                         // distance being 0 makes Log10 return negative infinity.
@@ -473,49 +473,49 @@ namespace QualeNor
                         break;
                     case GTypes.EPlanet.Venus:
                         VenusSize = 4.672222222222223E-03 / T;
-                        VenusSizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(VenusSize);
+                        VenusSizeStr = ConvertDatesTimes.ConvertDegreesToDMS(VenusSize);
                         VenusMag = -4.4 + 5.0 * Math.Log10(LReal * T) + 0.0009 * phi + 0.000239 * phi * phi - 6.5E-07 * phi * phi * phi;
                         VenusDist = T;
                         VenusPhase = h0;
                         break;
                     case GTypes.EPlanet.Mars:
                         MarsSize = 0.0026 / T;
-                        MarsSizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(MarsSize);
+                        MarsSizeStr = ConvertDatesTimes.ConvertDegreesToDMS(MarsSize);
                         MarsMag = -1.52 + 5.0 * Math.Log10(LReal * T) + 0.016 * phi;
                         MarsDist = T;
                         MarsPhase = h0;
                         break;
                     case GTypes.EPlanet.Jupiter:
                         JupiterSize = 5.468888888888889E-02 / T;
-                        JupiterSizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(JupiterSize);
+                        JupiterSizeStr = ConvertDatesTimes.ConvertDegreesToDMS(JupiterSize);
                         JupiterMag = -9.4 + 5.0 * Math.Log10(LReal * T) + 0.005 * phi;
                         JupiterDist = T;
                         JupiterPhase = h0;
                         break;
                     case GTypes.EPlanet.Saturn:
                         SaturnSize = 4.596111111111111E-02 / T;
-                        SaturnSizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(SaturnSize);
+                        SaturnSizeStr = ConvertDatesTimes.ConvertDegreesToDMS(SaturnSize);
                         SaturnMag = 0;
                         SaturnDist = T;
                         SaturnPhase = h0;
                         break;
                     case GTypes.EPlanet.Uranus:
                         UranusSize = 1.9455555555555556E-02 / T;
-                        UranusSizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(UranusSize);
+                        UranusSizeStr = ConvertDatesTimes.ConvertDegreesToDMS(UranusSize);
                         UranusMag = -7.19 + 5.0 * Math.Log10(LReal * T);
                         UranusDist = T;
                         UranusPhase = h0;
                         break;
                     case GTypes.EPlanet.Neptune:
                         NeptuneSize = 1.861111111111111E-02 / T;
-                        NeptuneSizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(NeptuneSize);
+                        NeptuneSizeStr = ConvertDatesTimes.ConvertDegreesToDMS(NeptuneSize);
                         NeptuneMag = -6.87 + 5.0 * Math.Log10(LReal * T);
                         NeptuneDist = T;
                         NeptunePhase = h0;
                         break;
                     case GTypes.EPlanet.Pluto:
                         PlutoSize = 0;
-                        PlutoSizeStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(PlutoSize);
+                        PlutoSizeStr = ConvertDatesTimes.ConvertDegreesToDMS(PlutoSize);
                         PlutoMag = -0.93 + 5.0 * Math.Log10(LReal * T);
                         PlutoDist = T;
                         PlutoPhase = h0;
@@ -581,7 +581,7 @@ namespace QualeNor
                         SunRA = Alpha;
                         SunRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(SunRA);
                         SunDec = newDelta;
-                        SunDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(SunDec);
+                        SunDecStr = ConvertDatesTimes.ConvertDegreesToDMS(SunDec);
                         // The "00" format pads to two digits, so 7 h 5 m becomes "07:05".
                         SunriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         SunsetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
@@ -590,7 +590,7 @@ namespace QualeNor
                         MercuryRA = Alpha;
                         MercuryRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(MercuryRA);
                         MercuryDec = newDelta;
-                        MercuryDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(MercuryDec);
+                        MercuryDecStr = ConvertDatesTimes.ConvertDegreesToDMS(MercuryDec);
                         MercuryriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         MercurysetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -598,7 +598,7 @@ namespace QualeNor
                         VenusRA = Alpha;
                         VenusRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(VenusRA);
                         VenusDec = newDelta;
-                        VenusDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(VenusDec);
+                        VenusDecStr = ConvertDatesTimes.ConvertDegreesToDMS(VenusDec);
                         VenusriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         VenussetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -606,7 +606,7 @@ namespace QualeNor
                         EarthRA = Alpha;
                         EarthRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(EarthRA);
                         EarthDec = newDelta;
-                        EarthDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(EarthDec);
+                        EarthDecStr = ConvertDatesTimes.ConvertDegreesToDMS(EarthDec);
                         EarthriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         EarthsetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -614,7 +614,7 @@ namespace QualeNor
                         MarsRA = Alpha;
                         MarsRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(MarsRA);
                         MarsDec = newDelta;
-                        MarsDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(MarsDec);
+                        MarsDecStr = ConvertDatesTimes.ConvertDegreesToDMS(MarsDec);
                         MarsriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         MarssetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -622,7 +622,7 @@ namespace QualeNor
                         JupiterRA = Alpha;
                         JupiterRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(JupiterRA);
                         JupiterDec = newDelta;
-                        JupiterDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(JupiterDec);
+                        JupiterDecStr = ConvertDatesTimes.ConvertDegreesToDMS(JupiterDec);
                         JupiterriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         JupitersetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -630,7 +630,7 @@ namespace QualeNor
                         SaturnRA = Alpha;
                         SaturnRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(SaturnRA);
                         SaturnDec = newDelta;
-                        SaturnDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(SaturnDec);
+                        SaturnDecStr = ConvertDatesTimes.ConvertDegreesToDMS(SaturnDec);
                         SaturnriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         SaturnsetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -638,7 +638,7 @@ namespace QualeNor
                         UranusRA = Alpha;
                         UranusRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(UranusRA);
                         UranusDec = newDelta;
-                        UranusDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(UranusDec);
+                        UranusDecStr = ConvertDatesTimes.ConvertDegreesToDMS(UranusDec);
                         UranusriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         UranussetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -646,7 +646,7 @@ namespace QualeNor
                         NeptuneRA = Alpha;
                         NeptuneRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(NeptuneRA);
                         NeptuneDec = newDelta;
-                        NeptuneDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(NeptuneDec);
+                        NeptuneDecStr = ConvertDatesTimes.ConvertDegreesToDMS(NeptuneDec);
                         NeptuneriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         NeptunesetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -654,7 +654,7 @@ namespace QualeNor
                         PlutoRA = Alpha;
                         PlutoRAStr = ConvertDatesTimes.ConvertHourAngleToHMS(PlutoRA);
                         PlutoDec = newDelta;
-                        PlutoDecStr = VALRILINLibrary.ConvertDatesTimes.ConvertDegreesToDMS(PlutoDec);
+                        PlutoDecStr = ConvertDatesTimes.ConvertDegreesToDMS(PlutoDec);
                         PlutoriseTime = Strings.Format(h, "00") + ":" + Strings.Format(m, "00");
                         PlutosetTime = Strings.Format(shr, "00") + ":" + Strings.Format(smin, "00");
                         break;
@@ -665,7 +665,7 @@ namespace QualeNor
                 // Any exception is reported and then swallowed. The method returns normally, and
                 // properties set before the failure keep their new values while the rest keep
                 // their old ones.
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             // The return comes before the local function, so code placed after it would never run.
             // DayLightSavingsPeriod is only reached through the call above.
@@ -741,7 +741,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -766,7 +766,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -798,7 +798,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -828,7 +828,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -854,7 +854,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -896,7 +896,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -922,7 +922,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -948,7 +948,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -974,7 +974,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -1000,7 +1000,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -1026,7 +1026,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -1052,7 +1052,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }
@@ -1092,7 +1092,7 @@ namespace QualeNor
             }
             catch (Exception ex)
             {
-                ValrilinMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
+                AwbMsg.MsgFatal(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
             return;
         }

@@ -1,5 +1,5 @@
 using System;
-using VALRILINLibrary;
+using AWBLibrary;
 
 namespace VelleRio
 {

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UCAC4;
+using Xunit;
+
+namespace UCAC4.Tests;
+
+public class QueryConeTests : IDisposable
+{
+    private readonly string _folder = Directory.CreateTempSubdirectory("ucac4").FullName;
+
+    public void Dispose() => Directory.Delete(_folder, true);
+
+    /// <summary>
+    /// Writes one 78-byte record in the published UCAC4 layout to the zone file that holds pDec.
+    /// </summary>
+    private void WriteStar(double pRA, double pDec, double pMag, short pPmRA = 0, short pPmDE = 0,
+        byte pObjType = 0, byte pDoubleFlag = 0)
+    {
+        byte[] rec = new byte[78];
+        BitConverter.GetBytes((int)Math.Round(pRA * 3600000)).CopyTo(rec, 0);
+        BitConverter.GetBytes((int)Math.Round((pDec + 90) * 3600000)).CopyTo(rec, 4);
+        BitConverter.GetBytes((short)Math.Round(pMag * 1000)).CopyTo(rec, 8);
+        BitConverter.GetBytes((short)Math.Round(pMag * 1000)).CopyTo(rec, 10);
+        rec[12] = 5;
+        rec[13] = pObjType;
+        rec[14] = pDoubleFlag;
+        BitConverter.GetBytes((short)10000).CopyTo(rec, 20);
+        BitConverter.GetBytes((short)10000).CopyTo(rec, 22);
+        BitConverter.GetBytes(pPmRA).CopyTo(rec, 24);
+        BitConverter.GetBytes(pPmDE).CopyTo(rec, 26);
+        int zone = (int)Math.Floor((pDec + 90) / 0.2) + 1;
+        using var fs = new FileStream(Path.Combine(_folder, $"z{zone:D3}"), FileMode.Append);
+        fs.Write(rec, 0, rec.Length);
+    }
+
+    [Fact]
+    public void QueryCone_FindsStarInsideCone()
+    {
+        WriteStar(10.0, 20.05, 11.5);
+
+        var stars = new Ucac4Star.Ucac4Reader(_folder).QueryCone(10.0, 20.05, 0.01);
+
+        var star = Assert.Single(stars);
+        Assert.Equal(10.0, star.RAdeg, 6);
+        Assert.Equal(20.05, star.DEdeg, 6);
+        Assert.Equal(11.5, star.Mag1, 3);
+    }
+}
