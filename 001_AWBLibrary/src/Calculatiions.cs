@@ -205,16 +205,16 @@ namespace AWBLibrary
                 isNegative = true;
             }
 
-            //Check to see if pTime only has HH:MM if true add :00 to the str
-            if (tempTime.Length == 5)
-            {
-                tempTime += ":00";
-            }
-
             //Check to see if ptTime only has H:MM or H:MM:SS, If it does it prepends a 0
             if (tempTime.Substring(1, 1) == ":")
             {
                 tempTime = "0" + tempTime;
+            }
+
+            //Check to see if pTime only has HH:MM if true add :00 to the str
+            if (tempTime.Length == 5)
+            {
+                tempTime += ":00";
             }
 
             // Hours above 23 throw FormatException, so the result is always below one day.

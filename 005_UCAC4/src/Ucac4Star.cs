@@ -134,8 +134,8 @@ public class Ucac4Star
                 short mag1Raw = BitConverter.ToInt16(buffer, 8);
                 short mag2Raw = BitConverter.ToInt16(buffer, 10);
 
-                short pmraRaw = BitConverter.ToInt16(buffer, 20);
-                short pmdeRaw = BitConverter.ToInt16(buffer, 22);
+                short pmraRaw = BitConverter.ToInt16(buffer, 24);
+                short pmdeRaw = BitConverter.ToInt16(buffer, 26);
 
                 // Raw proper motion is in units of 0.1 mas/yr.
                 double pmra = pmraRaw / 10.0;
@@ -160,8 +160,8 @@ public class Ucac4Star
                     Mag2 = mag2Raw / 1000.0,
                     PmRA = pmra,
                     PmDE = pmde,
-                    ObjectType = buffer[12],
-                    DoubleStarFlag = buffer[13]
+                    ObjectType = buffer[13],
+                    DoubleStarFlag = buffer[14]
                 });
             }
         }

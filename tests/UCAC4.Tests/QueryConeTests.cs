@@ -35,15 +35,23 @@ public class QueryConeTests : IDisposable
     }
 
     [Fact]
-    public void QueryCone_FindsStarInsideCone()
+    public void QueryCone_ReadsPublishedLayoutAndMovesStarByProperMotion()
     {
-        WriteStar(10.0, 20.05, 11.5);
+        // 100 mas/yr in RA, -50 mas/yr in Dec, object type 1, double star flag 2.
+        WriteStar(10.0, 20.05, 11.5, 1000, -500, 1, 2);
+        var reader = new Ucac4Star.Ucac4Reader(_folder);
 
-        var stars = new Ucac4Star.Ucac4Reader(_folder).QueryCone(10.0, 20.05, 0.01);
-
-        var star = Assert.Single(stars);
+        var star = Assert.Single(reader.QueryCone(10.0, 20.05, 0.001));
+        Assert.Equal(100.0, star.PmRA, 6);
+        Assert.Equal(-50.0, star.PmDE, 6);
+        Assert.Equal(1, star.ObjectType);
+        Assert.Equal(2, star.DoubleStarFlag);
         Assert.Equal(10.0, star.RAdeg, 6);
         Assert.Equal(20.05, star.DEdeg, 6);
         Assert.Equal(11.5, star.Mag1, 3);
+
+        var moved = Assert.Single(reader.QueryCone(10.0, 20.05, 0.001, 2025.0));
+        Assert.Equal(10.0 + 100.0 * 25 / 3600000.0, moved.RAdeg, 9);
+        Assert.Equal(20.05 - 50.0 * 25 / 3600000.0, moved.DEdeg, 9);
     }
 }
