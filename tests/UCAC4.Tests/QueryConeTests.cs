@@ -35,7 +35,7 @@ public class QueryConeTests : IDisposable
     }
 
     [Fact]
-    public void QueryCone_ReadsPublishedLayoutAndMovesStarByProperMotion()
+    public void Job17_QueryCone_ReadsPublishedLayoutAndMovesStarByProperMotion()
     {
         // 100 mas/yr in RA, -50 mas/yr in Dec, object type 1, double star flag 2.
         WriteStar(10.0, 20.05, 11.5, 1000, -500, 1, 2);
@@ -53,5 +53,20 @@ public class QueryConeTests : IDisposable
         var moved = Assert.Single(reader.QueryCone(10.0, 20.05, 0.001, 2025.0));
         Assert.Equal(10.0 + 100.0 * 25 / 3600000.0, moved.RAdeg, 9);
         Assert.Equal(20.05 - 50.0 * 25 / 3600000.0, moved.DEdeg, 9);
+    }
+
+    [Fact]
+    public void QueryCone_KeepsNearStarsDropsFarOnesAndSkipsMissingZones()
+    {
+        // The cone at Dec 20.0 spans zones z550 and z551; only z551 exists.
+        WriteStar(10.0, 20.005, 9.0);   // inside
+        WriteStar(10.02, 20.005, 9.1);  // 0.019 deg east: past the radius, within the coarse RA cut
+        WriteStar(10.5, 20.005, 9.2);   // far east: coarse RA cut
+        WriteStar(10.0, 20.015, 9.3);   // north, past the radius
+
+        var stars = new Ucac4Star.Ucac4Reader(_folder).QueryCone(10.0, 20.0, 0.01);
+
+        Assert.False(File.Exists(Path.Combine(_folder, "z550")));
+        Assert.Equal(9.0, Assert.Single(stars).Mag1, 3);
     }
 }
