@@ -65,8 +65,7 @@ namespace AWBLibrary
         }
 
         /// <summary>
-        /// Uses pDs and a rounded pTZ, so fractional time zones such as +5.5 are treated as whole
-        /// hours.
+        /// Uses pDs and pTZ as given, so fractional time zones such as +5.5 keep their half hour.
         /// </summary>
         public Array GetMoon12to12AltAz(DateTime Pdate, int pDs, double pTZ, double platitudeDegrees,
             double plongitudeDegrees)
@@ -170,7 +169,7 @@ namespace AWBLibrary
 
                     RADecToAltAzType.RADecResult res = radec.RADecToAltAz(RA * degs / 15, Dec * degs,
                         plongitudeDegrees, platitude, Pdate.Day,
-                        Pdate.Month, Pdate.Year, hrs1, pDs, (int)Math.Round(pTZ));
+                        Pdate.Month, Pdate.Year, hrs1, pDs, pTZ);
                     // '  Az, Alt from RA, Dec, convert to Degs from rads, times are local time though, not UT
                     xyz.SetValue(hrs1, bb, 0);
                     xyz.SetValue(Convert.ToSingle(res.Az), bb, 1);

@@ -127,7 +127,8 @@ namespace AWBLibrary
             // degrees per hour), so 15.0 gives 01h 00m 00s.
             hrs = Math.Abs(pHA) * 240;
             string _ignorePrefix = pHA >= 0.0 ? "" : "-";
-            TimeSpan t = TimeSpan.FromSeconds(hrs);
+            // Rounded to whole seconds first, so that 59.5 s or more carries into the minutes.
+            TimeSpan t = TimeSpan.FromSeconds(Math.Round(hrs, MidpointRounding.AwayFromZero));
             return _ignorePrefix +
                    t.Hours.ToString("0#", CultureInfo.InvariantCulture) + "h " +
                    t.Minutes.ToString("0#", CultureInfo.InvariantCulture) + "m " +

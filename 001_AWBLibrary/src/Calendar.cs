@@ -28,9 +28,9 @@ namespace AWBLibrary
             }
 
             var a = Math.Floor((double)pYear / 100);
-            // This Gregorian correction applies to every date, including those before the 1582
-            // reform.
-            var b = 2 - a + Math.Floor(a / 4);
+            // The Gregorian correction applies from 15 October 1582; earlier dates stay on the
+            // Julian calendar, as JulianToCalendarDate reads them.
+            var b = pYear * 10000 + pMonth * 100 + pDay >= 15821015 ? 2 - a + Math.Floor(a / 4) : 0;
             return Math.Floor(365.25 * (pYear + 4716)) + Math.Floor(30.6001 * (pMonth + 1)) +
                    pDay + b - 1524.5 - GlobalConst.JDLONGSHORTDIFF;
         }
@@ -54,7 +54,9 @@ namespace AWBLibrary
             
             // Julian days begin at noon, so the half day moves the fraction to run from midnight:
             // a fraction of 0.1667 becomes 0.6667, which is 16:00.
-            double jj = JJ + 0.5;//decimal fraction of day JJ  = .1667, hence jj=.6667
+            // It is rounded to the nearest second here, so that a time within half a second of
+            // midnight carries into the next day.
+            double jj = Math.Round((JJ + 0.5) * 86400) / 86400;//decimal fraction of day JJ  = .1667, hence jj=.6667
             if (jj >= 1)
             {
                 jj = jj - 1;

@@ -47,7 +47,7 @@ namespace AWBLibrary
         /// <returns>An RADecResult structure which includes The Alt and AZ values in decimal Degrees</returns>
         public RADecResult RADecToAltAz(double pRA, double pDec, // input
                                               double pLongitudeDegs, double pLatitudeRads,
-                                              int pLocalDy, int pLocalMn, int pLocalYr, double pLocalTm, int pDS, int pTZ)
+                                              int pLocalDy, int pLocalMn, int pLocalYr, double pLocalTm, int pDS, double pTZ)
         {
             double Name;
             double DecRads;
@@ -56,7 +56,7 @@ namespace AWBLibrary
             RADecResult Result;
             Result = new RADecResult();
 
-            // The parameters are int, so pDS and pTZ can only be whole hours here.
+            // pDS is int, so it can only be whole hours here; pTZ may be a fraction such as 5.5.
             lst.ConvertLocalTimeToLST(pDS, pTZ, pLongitudeDegs, pLocalDy, pLocalMn, pLocalYr, pLocalTm, ref Result.UT, ref Result.GST, ref Result.LST);
             // Longitude stays in degrees, but latitude must already be in radians because
             // EquatorialToHorizontal uses it unchanged.

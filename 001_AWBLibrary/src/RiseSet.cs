@@ -197,12 +197,12 @@ namespace AWBLibrary
 
                 double pUT = default, pGST = default, pLST = default;
                 // LST at local midnight of pLocalDate. Only pLST is used below.
-                lst.ConvertLocalTimeToLST(pDS, (int)Math.Round(pTZ), pLongitudeDegs, pLocalDate.Day, pLocalDate.Month, pLocalDate.Year, 0, ref pUT, ref pGST, ref pLST); // get pUT at 00:00
-                // Sidereal hours from local midnight until LST equals RA are divided by 1.0027378…
-                // sidereal hours per solar hour to give clock hours. C#'s % keeps the sign, so the
-                // next line wraps negatives. Example: RA 6 h with midnight LST 20 h gives −14 /
-                // 1.00274 ≈ −13.96, wrapped to 10.04 h.
-                _TransitLCT = (pRA - pLST) % 24 / 1.0027378119113546;
+                lst.ConvertLocalTimeToLST(pDS, pTZ, pLongitudeDegs, pLocalDate.Day, pLocalDate.Month, pLocalDate.Year, 0, ref pUT, ref pGST, ref pLST); // get pUT at 00:00
+                // Sidereal hours from local midnight until LST equals RA are wrapped to 0..24 and
+                // then divided by 1.0027378… sidereal hours per solar hour to give clock hours.
+                // Example: RA 6 h with midnight LST 20 h gives −14 + 24 = 10 sidereal hours, or
+                // 10 / 1.00274 ≈ 9.97 h.
+                _TransitLCT = (pRA - pLST + 24) % 24 / 1.0027378119113546;
                 AdjustToRange0toN(ref _TransitLCT, 24);
             }
         }

@@ -27,7 +27,7 @@ namespace AWBLibrary
         /// <param name="pUT">Out: Universal time</param>
         /// <param name="pGST">Out: Greenwich Siderial Time</param>
         /// <param name="pLST">Out: Local Siderial Time</param>
-        public void ConvertLocalTimeToLST(int pDs, int pTz,
+        public void ConvertLocalTimeToLST(int pDs, double pTz,
             double pLongitude,
             int pDy, int pMn, int pYr, double pLocalTm, // input date and time
             ref double pUT, ref double pGST, ref double pLST)
@@ -88,7 +88,8 @@ namespace AWBLibrary
                 Sign = "";
             else
                 Sign = "-";
-            var t = TimeSpan.FromSeconds(DecHAInSeconds);
+            // Rounded to whole seconds first, so that 59.5 s or more carries into the minutes.
+            var t = TimeSpan.FromSeconds(Math.Round(DecHAInSeconds, MidpointRounding.AwayFromZero));
             string Result = Sign + t.Hours.ToString("0#", CultureInfo.InvariantCulture) + ":" + t.Minutes.ToString("0#", CultureInfo.InvariantCulture) + ":" + (t.Seconds + t.Milliseconds / 1000d).ToString("0#", CultureInfo.InvariantCulture);
             return Result;
         }

@@ -128,6 +128,13 @@ namespace Astronomy.Tests
 
             Assert.Equal(new[] { 1582, 10 }, new[] { year, month });
             Assert.Equal(4, day, 6);
+
+            double jd = cal.JulianIAUDate(4, 10, 1582);
+            cal.JulianToCalendarDate(jd, ref year, ref month, ref day);
+
+            Assert.Equal(2299159.5, jd + GlobalConst.JDLONGSHORTDIFF);
+            Assert.Equal(new[] { 1582, 10 }, new[] { year, month });
+            Assert.Equal(4, day, 6);
             Assert.Equal(22, cal.UtToLocal(1, -4, 1));
         }
     }

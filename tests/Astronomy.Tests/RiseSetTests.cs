@@ -19,9 +19,18 @@ namespace Astronomy.Tests
             Assert.True(rs.RisesAndSets);
             Assert.InRange(rs.RiseLCT, 11.6, 11.75);      // about 11:40
             Assert.Equal(77, rs.RiseAzimuth, 0);
-            Assert.InRange(rs.TransitLCT, 18.35, 18.45);  // about 18:24
+            Assert.InRange(rs.TransitLCT, 18.32, 18.35);  // about 18:20
             Assert.InRange(rs.SetLCT, 1.0, 1.15);         // about 01:04
             Assert.Equal(283, rs.SetAzimuth, 0);
+        }
+
+        [Fact]
+        public void CalcObjectRiseSetTimes_HalfHourTimeZone_KeepsTheHalfHourInTransit()
+        {
+            // Delhi, TZ +5.5: Betelgeuse transits about 18:42 local time.
+            rs.CalcObjectRiseSetTimes(77.2, 28.6, 0, 5.5, new DateTime(2024, 3, 15), 5.919, 7.407);
+
+            Assert.InRange(rs.TransitLCT, 18.68, 18.71);
         }
 
         [Theory]
