@@ -135,7 +135,7 @@ namespace AWBMoonLib
                     string _sDate = mDy.ToString("00", CultureInfo.InvariantCulture) + "/" + mMn.ToString("00", CultureInfo.InvariantCulture) + "/" + mYr.ToString("0000", CultureInfo.InvariantCulture);
                     // The callers' arrays must have room for every kept event, about 25 per year.
                     // pTotalEvents is not reset here, so it must start at 0 for a fresh year.
-                    pNewOrFullDate[pTotalEvents] = DateTime.ParseExact(_sDate, "dd/MM/yyyy", null);
+                    pNewOrFullDate[pTotalEvents] = DateTime.ParseExact(_sDate, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     pNewOrFullEvent[pTotalEvents] = mEvent;
                     pTotalEvents = pTotalEvents + 1;
                 }
@@ -916,8 +916,8 @@ namespace AWBMoonLib
                 }
                 else
                 {
-                    mW = mW / (1.0 - pEc * Math.Cos(pAe));
-                    pAe = pAe - mW;
+                    // The step is not kept in mW, so the loop goes on until the residual is small.
+                    pAe = pAe - mW / (1.0 - pEc * Math.Cos(pAe));
                 }
             } while (Math.Abs(mW) >= 0.000001);
         }
