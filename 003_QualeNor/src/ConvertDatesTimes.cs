@@ -13,7 +13,8 @@ namespace QualeNor
             // An hour angle in degrees becomes seconds at 240 s per degree (86400 / 360), so 15.0
             // gives 3600 s and "01h 00m 00s". Only the Hours, Minutes and Seconds parts are
             // printed, so a whole day (360 degrees) drops out of the text.
-            double s = Math.Abs(pHA) * 240.0;
+            // Rounded to whole seconds, so that 59.5 s or more carries into the minutes.
+            double s = Math.Round(Math.Abs(pHA) * 240.0, MidpointRounding.AwayFromZero);
             string sign = pHA >= 0 ? "" : "-";
             var ts = TimeSpan.FromSeconds(s);
             return $"{sign}{ts.Hours.ToString("0#", CultureInfo.InvariantCulture)}h " +
@@ -29,12 +30,14 @@ namespace QualeNor
                 int Degs = 0;
                 int Mins = 0;
                 double Secs = 0;
-                calc.DecimalToHMS(pDegs, ref Degs, ref Mins, ref Secs);
+                // Rounded to whole seconds of arc first, so that 59.5" or more carries into the
+                // minutes.
+                calc.DecimalToHMS(Math.Round(pDegs * 3600, MidpointRounding.AwayFromZero) / 3600, ref Degs, ref Mins, ref Secs);
                 if (pDegs >= 0)
                     str = "+";
                 else
                     str = "-";
-                // Fix truncates the minutes toward zero, while the "00" format rounds the seconds.
+                // Fix truncates the minutes toward zero; the seconds are already whole.
                 return str + Math.Abs(Degs) + "º " + Microsoft.VisualBasic.Strings.Format(Math.Abs(Microsoft.VisualBasic.Conversion.Fix(Mins)), "00") + "' " + Microsoft.VisualBasic.Strings.Format(Math.Abs(Secs), "00") + "\"";
             }
             catch (Exception ex)
@@ -85,12 +88,12 @@ namespace QualeNor
                 strTime = Microsoft.VisualBasic.Strings.Right(strTime, strTime.Length - 1);
                 negate = true;
             }
-            // A time written as "HH:mm" gets zero seconds added.
-            if (strTime.Length == 5)
-                strTime = strTime + ":00";
             // A single-digit hour such as "9:30:00" is padded so that "HH" parses.
             if (strTime.Substring(1, 1) == ":")
                 strTime = "0" + strTime;
+            // A time written as "HH:mm" gets zero seconds added.
+            if (strTime.Length == 5)
+                strTime = strTime + ":00";
             DateTime ts = DateTime.ParseExact(strTime, "HH:mm:ss", CultureInfo.InvariantCulture);
             double secs = ts.Hour * 3600 + ts.Minute * 60 + ts.Second;
             double fraction = secs / 86400.0;

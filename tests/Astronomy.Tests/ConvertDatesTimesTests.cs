@@ -15,6 +15,7 @@ namespace Astronomy.Tests
             Assert.Equal("-01:01:01", ConvertDatesTimes.ConvertSecomdsTHMS(-3661));
             Assert.Equal("-0º 30' 00\"", ConvertDatesTimes.ConvertDegreesToDMS(-0.5));
             Assert.Equal(-0.25, ConvertDatesTimes.TimeToFractionOfDay("-06:00"));
+            Assert.Equal(9.5 / 24, ConvertDatesTimes.TimeToFractionOfDay("9:30"), 9);
         }
 
         [Theory]
