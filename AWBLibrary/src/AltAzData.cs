@@ -11,8 +11,6 @@ namespace AWBLibrary
     {
         private readonly RADecToAltAzType radec = new RADecToAltAzType();
 
-        private const double DEGSTORADS = 0.017453292519943295; //= 2 * Math.Pi / 360
-
         /// <summary>
         /// pRA is in hours and pDec in degrees; latitude is passed on to RADecToAltAz in radians
         /// but longitude stays in degrees.
@@ -28,11 +26,8 @@ namespace AWBLibrary
             // This should be sufficient for any type of session, so users also calls this routine and picks up the ones between 8pm to 4am
             Array xyz = Array.CreateInstance(typeof(float), 24, 3);
             int day, month, year;
-            int iDS = pDS, tz = pTZ;
-            double longitude = pLongitude, latitude = pLatitude;
+            double latitude = pLatitude;
             Calculatiions cals = new Calculatiions();
-
-            new RADecToAltAzType();
 
             day = pDateTime.Day;
             month = pDateTime.Month;
@@ -54,8 +49,8 @@ namespace AWBLibrary
                     year = pDateTime.Year;
                 }
 
-                RADecToAltAzType.RADecResult res = radec.RADecToAltAz(pRA, pDec, longitude, latitude, day,
-                            month, year, j, iDS, tz);
+                RADecToAltAzType.RADecResult res = radec.RADecToAltAz(pRA, pDec, pLongitude, latitude, day,
+                            month, year, j, pDS, pTZ);
                 xyz.SetValue(j, i, 0); // Hour
                     xyz.SetValue(Convert.ToSingle(res.Az), i, 1);
                     xyz.SetValue(Convert.ToSingle(res.Alt), i, 2);
@@ -71,19 +66,15 @@ namespace AWBLibrary
             double plongitudeDegrees)
         {
             var xyz = Array.CreateInstance(typeof(float), 24, 3);
-            double pi;     // 2 Pi
-            double degrad; // Pi
-            int i;
+            double tpi; // 2 Pi
+            double pi;  // Pi
 
             try
             {
-                i = 0;
-                // Despite their comments, degrad holds pi and pi holds 2 pi; FNrange and FNatn2
-                // rely on these values.
-                degrad = 4.0 * Math.Atan(1.0);
-                pi = 2.0 * degrad;
-                double degs = 180 / (degrad);
-                double rdgs = (degrad) / 180;
+                pi = 4.0 * Math.Atan(1.0);
+                tpi = 2.0 * pi;
+                double degs = 180 / pi;
+                double rdgs = pi / 180;
                 //Latitude of Observer
                 double platitude = platitudeDegrees * GlobalConst.DEGSTORADS;
                 
@@ -107,28 +98,27 @@ namespace AWBLibrary
                     //time of day
                     double d1 = FNday(year, month, day, hrs1);
                     //    Calculate moon's ecliptic latitude and longitude
-                    double N = FNrange((double)(125.1228 - 0.0529538083 * d1) * rdgs, pi);
+                    double N = FNrange((125.1228 - 0.0529538083 * d1) * rdgs, tpi);
                     double w0 = 5.1454 * rdgs;
-                    double temp1 = (318.0634 + 0.1643573223 * d1) * rdgs;
-                    double w = FNrange(temp1, pi);
+                    double w = FNrange((318.0634 + 0.1643573223 * d1) * rdgs, tpi);
                     double a = 60.2666, // (Earth radii)
                         e = 0.0549,
-                        M0 = FNrange((115.3654 + 13.0649929509 * d1) * rdgs, pi),
-                        M1 = FNrange((282.9404 + 0.0000470935 * d1) * rdgs, pi),
-                        M2 = FNrange((356.047 + 0.9856002585 * d1) * rdgs, pi);
+                        M0 = FNrange((115.3654 + 13.0649929509 * d1) * rdgs, tpi),
+                        M1 = FNrange((282.9404 + 0.0000470935 * d1) * rdgs, tpi),
+                        M2 = FNrange((356.047 + 0.9856002585 * d1) * rdgs, tpi);
                     //'# Eccentric anomaly 
                     double E = M0 + e * Math.Sin(M0) * (1.0 + e * Math.Cos(M0));
                     double x = a * (Math.Cos(E) - e);
                     double y = a * (Math.Sqrt(1d - e * e) * Math.Sin(E));
-                    double v = FNatn2(y, x, pi, degrad);
+                    double v = FNatn2(y, x, tpi, pi);
                     double r = Math.Sqrt(x * x + y * y);
                     x = r * (Math.Cos(N) * Math.Cos(v + w) -
                              Math.Sin(N) * Math.Sin(v + w) * Math.Cos(w0));
                     y = r * (Math.Sin(N) * Math.Cos(v + w) +
                              Math.Cos(N) * Math.Sin(v + w) * Math.Cos(w0));
                     double z = r * (Math.Sin(v + w) * Math.Sin(w0));
-                    double lonMoon = FNatn2(y, x, pi, degrad);
-                    double latMoon = FNatn2(z, Math.Sqrt(x * x + y * y), pi, degrad);
+                    double lonMoon = FNatn2(y, x, tpi, pi);
+                    double latMoon = FNatn2(z, Math.Sqrt(x * x + y * y), tpi, pi);
                     //        '----------------------
                     // Now the main task - moonlet
                     //        '---------------------
@@ -140,19 +130,19 @@ namespace AWBLibrary
                     double D = Lm - Ms;
                     double F = Lm - N;
                     //# Longitude perturbation (degrees)
-                    lonMoon = (-1.274 * Math.Sin(M0 - (double)2 * D) + 0.658 * Math.Sin(2 * D) -
-                               0.186 * Math.Sin(M2) - 0.059 * Math.Sin((double)2 * M0 - 2 * D) -
+                    lonMoon = (-1.274 * Math.Sin(M0 - 2 * D) + 0.658 * Math.Sin(2 * D) -
+                               0.186 * Math.Sin(M2) - 0.059 * Math.Sin(2 * M0 - 2 * D) -
                                0.057 * Math.Sin(M0 - 2 * D + M2) + 0.053 * Math.Sin(M0 + 2 * D) +
-                               0.046 * Math.Sin((double)2 * D - M2) + 0.041 * Math.Sin(M0 - M2) -
+                               0.046 * Math.Sin(2 * D - M2) + 0.041 * Math.Sin(M0 - M2) -
                                0.035 * Math.Sin(D) - 0.031 * Math.Sin(M0 + M2) -
-                               0.015 * Math.Sin((double)2 * F - (double)2 * D) +
+                               0.015 * Math.Sin(2 * F - 2 * D) +
                                0.011 * Math.Sin(M0 - 4 * D)) * rdgs + lonMoon;
                     //# Latitude perturbation (degrees)
                     latMoon = (-0.173 * Math.Sin(F - 2 * D) - 0.055 * Math.Sin(M0 - F - 2 * D) -
                                0.046 * Math.Sin(M0 + F - 2 * D) + 0.033 * Math.Sin(F + 2 * D) +
                                0.017 * Math.Sin(2 * M0 + F)) * rdgs + latMoon;
                     //        '# Distance perturbation (Earth radii)
-                    double rm = r - 0.58 * Math.Cos(M0 - 2 * D) - 0.46 * Math.Cos((double)2 * D);
+                    double rm = r - 0.58 * Math.Cos(M0 - 2 * D) - 0.46 * Math.Cos(2 * D);
                     // Prepare for RA, Dec
                     double x1 = rm * Math.Cos(lonMoon) * Math.Cos(latMoon);
                     double y1 = rm * Math.Sin(lonMoon) * Math.Cos(latMoon);
@@ -162,7 +152,7 @@ namespace AWBLibrary
                     double y2 = y1 * Math.Cos(ecl) - z1 * Math.Sin(ecl);
                     double z2 = y1 * Math.Sin(ecl) + z1 * Math.Cos(ecl);
                     //        '# Calculate RA, Dec (deg)
-                    double RA = FNatn2(y2, x2, pi, degrad);
+                    double RA = FNatn2(y2, x2, tpi, pi);
                     // Atan is enough for the declination because the divisor is never negative, so
                     // the result lies within ±90°.
                     double Dec = Math.Atan(z2 / Math.Sqrt(x2 * x2 + y2 * y2));
@@ -174,7 +164,6 @@ namespace AWBLibrary
                     xyz.SetValue(hrs1, bb, 0);
                     xyz.SetValue(Convert.ToSingle(res.Az), bb, 1);
                     xyz.SetValue(Convert.ToSingle(res.Alt), bb, 2);
-                    i++;
                 }
 
                 return xyz;

@@ -121,18 +121,18 @@ namespace AWBLibrary
 
         public string ConvertHourAngleToHMSString(double pHA)
         {
-            double hrs;
+            double secs;
 
             // The input is in degrees; each degree of hour angle is 240 seconds of time (15
             // degrees per hour), so 15.0 gives 01h 00m 00s.
-            hrs = Math.Abs(pHA) * 240;
-            string _ignorePrefix = pHA >= 0.0 ? "" : "-";
+            secs = Math.Abs(pHA) * 240;
+            string sign = pHA >= 0.0 ? "" : "-";
             // Rounded to whole seconds first, so that 59.5 s or more carries into the minutes.
-            TimeSpan t = TimeSpan.FromSeconds(Math.Round(hrs, MidpointRounding.AwayFromZero));
-            return _ignorePrefix +
+            TimeSpan t = TimeSpan.FromSeconds(Math.Round(secs, MidpointRounding.AwayFromZero));
+            return sign +
                    t.Hours.ToString("0#", CultureInfo.InvariantCulture) + "h " +
                    t.Minutes.ToString("0#", CultureInfo.InvariantCulture) + "m " +
-                   ((double)t.Seconds + t.Milliseconds / 1000.0).ToString("0#",
+                   (t.Seconds + t.Milliseconds / 1000.0).ToString("0#",
                        CultureInfo.InvariantCulture) + "s";
         }
 
@@ -140,7 +140,7 @@ namespace AWBLibrary
         {
             try
             {
-                string _ignorePrefix = "";
+                string sign = "";
                 int hrs = 0, min = 0;
                 double sec = 0;
 
@@ -149,11 +149,11 @@ namespace AWBLibrary
                 // The sign is taken from the input rather than from hrs, because DecimalToHMS
                 // returns hour 0 for values between -1 and 0.
                 if (pDegs >= 0.0)
-                    _ignorePrefix = "+";
+                    sign = "+";
                 else
-                    _ignorePrefix = "-";
+                    sign = "-";
 
-                return _ignorePrefix + Math.Abs(hrs) + "º " + Math.Abs(min).ToString("00") + "' " +
+                return sign + Math.Abs(hrs) + "º " + Math.Abs(min).ToString("00") + "' " +
                        Math.Abs((int)sec).ToString("00") + "\"";
             }
             catch (Exception ex)
@@ -167,12 +167,12 @@ namespace AWBLibrary
         {
             try
             {
-                string _ignorePrefix = "";
+                string sign = "";
                 if (pSeconds >= 0.0)
-                    _ignorePrefix = "";
+                    sign = "";
                 else
                 {
-                    _ignorePrefix = "-";
+                    sign = "-";
                     pSeconds = -pSeconds;
                 }
 
@@ -180,7 +180,7 @@ namespace AWBLibrary
                 // Only the Hours part is shown, so 90000 seconds gives 01:00:00; whole days are
                 // dropped.
                 TimeSpan t = TimeSpan.FromSeconds(pSeconds);
-                return _ignorePrefix + t.Hours.ToString("0#", CultureInfo.InvariantCulture) + ":" +
+                return sign + t.Hours.ToString("0#", CultureInfo.InvariantCulture) + ":" +
                        t.Minutes.ToString("0#", CultureInfo.InvariantCulture) + ":" +
                        t.Seconds.ToString("0#", CultureInfo.InvariantCulture);
             }

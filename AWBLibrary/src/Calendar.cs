@@ -70,23 +70,23 @@ namespace AWBLibrary
 
             pDy = Math.Floor(jb - temp7 - Math.Floor(temp8 * 30.6001));
             double temp13 = Math.Floor(temp8 - 1);
-            double temp14 = temp13;
+            double month = temp13;
             if (temp13 > 12)
             {
-                temp14 = temp13 - 12;
+                month = temp13 - 12;
             }
 
-            double temp16 = temp6 - 4715;
-            if (temp14 > 2)
+            double year = temp6 - 4715;
+            if (month > 2)
             {
-                temp16 = temp16 - 1;
+                year = year - 1;
             }
 
             // No year zero: the result 0 becomes -1 (1 BC), and the sign is then removed, so BC
             // years come back positive.
-            if (temp16 <= 0)
+            if (year <= 0)
             {
-                temp16 = temp16 - 1;
+                year = year - 1;
             }
 
             int ih = (int)Math.Round(Math.Floor(jj * 24));
@@ -99,13 +99,13 @@ namespace AWBLibrary
                 s = s + 1;
 
             // return it all out again
-            if (temp16 < 0)
+            if (year < 0)
             {
-                temp16 = -temp16;
+                year = -year;
             }
 
-            pYr = (int)Math.Round(temp16);
-            pMn = (int)Math.Round(temp14);
+            pYr = (int)Math.Round(year);
+            pMn = (int)Math.Round(month);
             TimeSpan t = new TimeSpan(ih, im, s);
             // pDy comes back as the day of the month plus the fraction of the day.
             pDy = pDy + t.TotalHours / 24.0;

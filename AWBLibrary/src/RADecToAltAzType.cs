@@ -49,10 +49,10 @@ namespace AWBLibrary
                                               double pLongitudeDegs, double pLatitudeRads,
                                               int pLocalDy, int pLocalMn, int pLocalYr, double pLocalTm, int pDS, double pTZ)
         {
-            double Name;
+            double HARads;
             double DecRads;
-            double temp = 0;
-            double temp2 = 0;
+            double AzRads = 0;
+            double AltRads = 0;
             RADecResult Result;
             Result = new RADecResult();
 
@@ -64,11 +64,11 @@ namespace AWBLibrary
             DecRads = calc.DegreesToRads(pDec);
             // Hours become degrees (1 h = 15°) and then radians, so an HA of 2 h gives 30°, or
             // 0.5236 rad.
-            Name = calc.DegreesToRads(HA * 15);
+            HARads = calc.DegreesToRads(HA * 15);
 
-            EquatorialToHorizontal(Name, DecRads, pLatitudeRads, ref temp, ref temp2);
-            Result.Az = calc.RadsToDegrees(temp);
-            Result.Alt = calc.RadsToDegrees(temp2);
+            EquatorialToHorizontal(HARads, DecRads, pLatitudeRads, ref AzRads, ref AltRads);
+            Result.Az = calc.RadsToDegrees(AzRads);
+            Result.Alt = calc.RadsToDegrees(AltRads);
 
             return Result;
 

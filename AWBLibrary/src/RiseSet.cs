@@ -195,14 +195,14 @@ namespace AWBLibrary
                 _SetAzimuth = calc.RadsToDegrees(SetAzimuth);
                 CalcTimesFromLST(pLocalDate, pLongitudeDegs, pDS, pTZ, SetLST, ref _SetGST, ref _SetUT, ref _SetLCT);
 
-                double pUT = default, pGST = default, pLST = default;
-                // LST at local midnight of pLocalDate. Only pLST is used below.
-                lst.ConvertLocalTimeToLST(pDS, pTZ, pLongitudeDegs, pLocalDate.Day, pLocalDate.Month, pLocalDate.Year, 0, ref pUT, ref pGST, ref pLST); // get pUT at 00:00
+                double MidnightUT = default, MidnightGST = default, MidnightLST = default;
+                // LST at local midnight of pLocalDate. Only MidnightLST is used below.
+                lst.ConvertLocalTimeToLST(pDS, pTZ, pLongitudeDegs, pLocalDate.Day, pLocalDate.Month, pLocalDate.Year, 0, ref MidnightUT, ref MidnightGST, ref MidnightLST); // get UT at 00:00
                 // Sidereal hours from local midnight until LST equals RA are wrapped to 0..24 and
                 // then divided by 1.0027378… sidereal hours per solar hour to give clock hours.
                 // Example: RA 6 h with midnight LST 20 h gives −14 + 24 = 10 sidereal hours, or
                 // 10 / 1.00274 ≈ 9.97 h.
-                _TransitLCT = (pRA - pLST + 24) % 24 / 1.0027378119113546;
+                _TransitLCT = (pRA - MidnightLST + 24) % 24 / 1.0027378119113546;
                 AdjustToRange0toN(ref _TransitLCT, 24);
             }
         }
@@ -286,13 +286,13 @@ namespace AWBLibrary
         {
             // The Julian date is lowered to the greatest value ending in .5 that does not exceed
             // it, before the GST formula uses it.
-            double pJulian;
+            double Julian;
             double T, t0;
 
             // Greenwich Siderial Time in hours
-            pJulian = Math.Floor(cal.JulianIAUDate(pDate.Day, pDate.Month, pDate.Year) - 0.5) + 0.5;
+            Julian = Math.Floor(cal.JulianIAUDate(pDate.Day, pDate.Month, pDate.Year) - 0.5) + 0.5;
             // T is Julian centuries and is zero when the adjusted value is 36525.
-            T = pJulian / 36525 - 1.0;
+            T = Julian / 36525 - 1.0;
             t0 = T * (0.0513366 + T * (0.00002586222 - T * 0.000000001722));
             // 2400·(yr−2000)/100 equals 24·(yr−2000) hours, a whole number of days. Removing it
             // leaves GST unchanged modulo 24 while keeping t0 small. Together with 0.0513366·T the
@@ -309,14 +309,14 @@ namespace AWBLibrary
             // GST = LST − longitude/15, so LST 4 h at −90° gives 10 h.
             pGST = pLST - pLongDegrees / 15;
             AdjustToRange0toN(ref pGST, 24);
-            double pGST2 = pGST;
+            double GST2 = pGST;
             // Adding 24 keeps the sidereal interval since local midnight positive.
             if (pGST < T)
-                pGST2 = pGST2 + 24;
+                GST2 = GST2 + 24;
 
             // 0.9972695677 solar hours per sidereal hour, so the result is clock hours after local
             // midnight.
-            pLCT = (pGST2 - T) * (0.9972695677); // convert sidetime to mean time
+            pLCT = (GST2 - T) * (0.9972695677); // convert sidetime to mean time
 
             AdjustToRange0toN(ref pLCT, 24);
 
