@@ -76,11 +76,10 @@ namespace AWBMoonLib
             double mUt;
             double mDayUt = 0.0;
 
-            int pyr = pYr;
             // k is the lunation count since early 1900, floored so the first step lands before pYr
             // begins. For 2000, 100 × 12.3685 = 1236.85, which gives 1236.
-            mNM = Math.Floor((pyr - 1900) * 12.3685);
-            mT = (pyr - 1899.5) / 100.0;
+            mNM = Math.Floor((pYr - 1900) * 12.3685);
+            mT = (pYr - 1899.5) / 100.0;
             mT2 = mT * mT;
             mT3 = mT * mT * mT;
             mJD = 2415020.0 + 29.0 * mNM;
@@ -103,7 +102,7 @@ namespace AWBMoonLib
             // 32 steps of half a lunation cover about 15.5 synodic months from before the year.
             // Only events whose date falls in pYr are kept. Even j gives a new moon and odd j a
             // full moon (mEvent toggles).
-            for (int j = 0, loopTo = 31; j <= loopTo; j++)
+            for (int j = 0; j <= 31; j++)
             {
                 // 14 × j is a whole-day stride of half a lunation. The fractional part 0.765294 ×
                 // j is carried in mCTJD and added back via its floor below.
@@ -130,7 +129,7 @@ namespace AWBMoonLib
                 // Julian date.
                 cal.JulianToCalendarDate(mJd + mCTJD - 2415020.0, ref mYr, ref mMn, ref mDayUt);
                 mDy = (int)Math.Round(Math.Truncate(mDayUt));
-                if (mYr == pyr)
+                if (mYr == pYr)
                 {
                     string _sDate = mDy.ToString("00", CultureInfo.InvariantCulture) + "/" + mMn.ToString("00", CultureInfo.InvariantCulture) + "/" + mYr.ToString("0000", CultureInfo.InvariantCulture);
                     // The callers' arrays must have room for every kept event, about 25 per year.
@@ -148,7 +147,7 @@ namespace AWBMoonLib
                                                                  double pLatitude, double pLongitude, double pUTtime)
         {
             MoonData mMoonData;
-            double dumPhase = 0;
+            double mPhase = 0;
 
             MoonRiseSetEvents mRiseSetEvents = MoonRiseSet(pUTDy, pUTMn, PUTyr, pTZ, pDS, pLatitude, pLongitude);
 
@@ -163,9 +162,9 @@ namespace AWBMoonLib
             double mBM = 0;
             double mmM = 0;
             double mDistance = 0;
-            CalcMoonParams(pUTDy, pUTMn, PUTyr, pUTtime, ref mMS, ref mMD, ref mMM, ref mBM, ref mmM, ref mDistance, ref dumPhase);
+            CalcMoonParams(pUTDy, pUTMn, PUTyr, pUTtime, ref mMS, ref mMD, ref mMM, ref mBM, ref mmM, ref mDistance, ref mPhase);
 
-            mMoonData.phasePcnt = dumPhase;
+            mMoonData.phasePcnt = mPhase;
             mMoonData.ageDays = mAge; 
             mMoonData.distanceKm = mDistance;
             mMoonData.eclipLat = mEclipLat;
@@ -279,20 +278,17 @@ namespace AWBMoonLib
             double mTUT;
             double mTLocal;
 
+            for (int i = 0; i < mMoonRiseSetEvents.nbrOfEvents; i++)
             {
-                var withBlock = mMoonRiseSetEvents;
-                for (int i = 0, loopTo = (withBlock.nbrOfEvents - 1); i <= loopTo; i++)
-                {
-                    withBlock.eventType[i] = "";
-                    withBlock.pRiseTimeUT[i] = "";
-                    withBlock.pSetTimeUT[i] = "";
-                    withBlock.pRiseTimeLocal[i] = "";
-                    withBlock.pSetTimeLocal[i] = "";
-                    withBlock.pRiseTimeLocalDbl[i] = 0;
-                    withBlock.pSetTimeLocalDbl[i] = 0;
-                    withBlock.pRiseAz[i] = 0;
-                    withBlock.pSetAz[i] = 0;
-                }
+                mMoonRiseSetEvents.eventType[i] = "";
+                mMoonRiseSetEvents.pRiseTimeUT[i] = "";
+                mMoonRiseSetEvents.pSetTimeUT[i] = "";
+                mMoonRiseSetEvents.pRiseTimeLocal[i] = "";
+                mMoonRiseSetEvents.pSetTimeLocal[i] = "";
+                mMoonRiseSetEvents.pRiseTimeLocalDbl[i] = 0;
+                mMoonRiseSetEvents.pSetTimeLocalDbl[i] = 0;
+                mMoonRiseSetEvents.pRiseAz[i] = 0;
+                mMoonRiseSetEvents.pSetAz[i] = 0;
             }
 
             F = new double[4, 4];
@@ -872,8 +868,8 @@ namespace AWBMoonLib
 
             // pMM is horizontal parallax. Distance = Earth radius / sin(parallax). For example,
             // 0.9507° gives about 384,400 km. The value is rounded to whole km.
-            double mParamXX = 6378.14 / Math.Sin(pMM);
-            pDistance = (int)Math.Floor(mParamXX + 0.5);
+            double mDistanceKm = 6378.14 / Math.Sin(pMM);
+            pDistance = (int)Math.Floor(mDistanceKm + 0.5);
 
             SunCalc(pUTDy, pUTMn, PUTyr, pUTime, ref mSunLong, ref mSunRadius, ref mSunAnomaly, ref mSunT);
 
@@ -975,19 +971,19 @@ namespace AWBMoonLib
 
             //* AMPLITUDE OF LARGE PERTURBATIONS
 
-            double a = 0.00134 * Math.Cos((double)L) + 0.00154 * Math.Cos((double)w) + 0.002 * Math.Cos((double)F);
-            a = a + 0.00179 * Math.Sin((double)M1) + 0.00178 * Math.Sin((double)P);
-            double b = 0.00000543 * Math.Sin((double)L) + 0.00001575 * Math.Sin((double)w);
-            b = b + 0.00001627 * Math.Sin((double)F) + 0.00003076 * Math.Cos((double)M1);
-            b = b + 0.00000927 * Math.Sin((double)D);
+            double a = 0.00134 * Math.Cos(L) + 0.00154 * Math.Cos(w) + 0.002 * Math.Cos(F);
+            a = a + 0.00179 * Math.Sin(M1) + 0.00178 * Math.Sin(P);
+            double b = 0.00000543 * Math.Sin(L) + 0.00001575 * Math.Sin(w);
+            b = b + 0.00001627 * Math.Sin(F) + 0.00003076 * Math.Cos(M1);
+            b = b + 0.00000927 * Math.Sin(D);
 
             //* OBTAIN APPARENT SUN LONGITUDE AND GEOCENTRIC RADIUS
 
             pSr = At + calc.DegreesToRads(Lm - Ms + a);
-            pRr = 1.0000002 * (1.0 - E * Math.Cos((double)Ae)) + b;
+            pRr = 1.0000002 * (1.0 - E * Math.Cos(Ae)) + b;
             // Wraps the apparent solar longitude into 0..2π.
             while (pSr < 0.0) { pSr = pSr + gTP; }
-            while (pSr > (double)gTP) { pSr = pSr - gTP; }
+            while (pSr > gTP) { pSr = pSr - gTP; }
         }
 
         private void Nutat(int pDy, int pMn, int pYr, ref double pD0, ref double pDp)
@@ -1023,20 +1019,20 @@ namespace AWBMoonLib
 
             //* ARGUMENTS FOR TERMS EXCEEDING .002"
 
-            pDp = (-17.2327 - 0.01737 * TJD) * Math.Sin((double)px);
-            pDp = pDp + (-1.2729 - 0.00013 * TJD) * Math.Sin((double)F);
-            pDp = pDp + 0.2088 * Math.Sin((double)DO);
-            pDp = pDp - 0.2037 * Math.Sin((double)DD) + (0.1261 - 0.00031 * TJD) * Math.Sin((double)Ms);
-            pDp = pDp + 0.0675 * Math.Sin((double)Mm) - (0.0497 - 0.00012 * TJD) * Math.Sin((double)(F + Ms));
-            pDp = pDp - 0.0342 * Math.Sin((double)(DD - px)) - 0.0261 * Math.Sin((double)(DD + Mm));
-            pDp = pDp + 0.0214 * Math.Sin((double)(F - Ms)) - 0.0149 * Math.Sin((double)(F - DD + Mm));
-            pDp = pDp + 0.0124 * Math.Sin((double)(F - px)) + 0.0114 * Math.Sin((double)(DD - Mm));
+            pDp = (-17.2327 - 0.01737 * TJD) * Math.Sin(px);
+            pDp = pDp + (-1.2729 - 0.00013 * TJD) * Math.Sin(F);
+            pDp = pDp + 0.2088 * Math.Sin(DO);
+            pDp = pDp - 0.2037 * Math.Sin(DD) + (0.1261 - 0.00031 * TJD) * Math.Sin(Ms);
+            pDp = pDp + 0.0675 * Math.Sin(Mm) - (0.0497 - 0.00012 * TJD) * Math.Sin(F + Ms);
+            pDp = pDp - 0.0342 * Math.Sin(DD - px) - 0.0261 * Math.Sin(DD + Mm);
+            pDp = pDp + 0.0214 * Math.Sin(F - Ms) - 0.0149 * Math.Sin(F - DD + Mm);
+            pDp = pDp + 0.0124 * Math.Sin(F - px) + 0.0114 * Math.Sin(DD - Mm);
 
-            pD0 = (9.21 + 0.00091 * TJD) * Math.Cos((double)px);
-            pD0 = pD0 + (0.5522 - 0.00029 * TJD) * Math.Cos((double)F) - 0.0904 * Math.Cos((double)DO);
-            pD0 = pD0 + 0.0884 * Math.Cos((double)DD) + 0.0216 * Math.Cos((double)(F + Ms));
-            pD0 = pD0 + 0.0183 * Math.Cos((double)(DD - px)) + 0.0113 * Math.Cos((double)(DD + Mm));
-            pD0 = pD0 - 0.0093 * Math.Cos((double)(F - Ms)) - 0.0066 * Math.Cos((double)(F - px));
+            pD0 = (9.21 + 0.00091 * TJD) * Math.Cos(px);
+            pD0 = pD0 + (0.5522 - 0.00029 * TJD) * Math.Cos(F) - 0.0904 * Math.Cos(DO);
+            pD0 = pD0 + 0.0884 * Math.Cos(DD) + 0.0216 * Math.Cos(F + Ms);
+            pD0 = pD0 + 0.0183 * Math.Cos(DD - px) + 0.0113 * Math.Cos(DD + Mm);
+            pD0 = pD0 - 0.0093 * Math.Cos(F - Ms) - 0.0066 * Math.Cos(F - px);
 
             // The terms are in arcseconds. Dividing by 3600 gives degrees.
             pDp = pDp / 3600.0;
