@@ -542,8 +542,6 @@ namespace QualeNor
 
                 Alpha = newAlpha; //' in degree
 
-                var DecRad = newDelta;
-
                 var dHr = 0;
                 var dMn = 0;
                 var decS = 0.0;
@@ -553,7 +551,7 @@ namespace QualeNor
                 var dDeg = 0;
                 var dMin = 0;
                 double decSec = 0;
-                calc.DecimalToHMS(DecRad, ref dDeg, ref dMin, ref decSec);
+                calc.DecimalToHMS(newDelta, ref dDeg, ref dMin, ref decSec);
 
                 // Calculate Rise and Set times
                 rs.CalcObjectRiseSetTimes(gLongitude,                   // longitude
