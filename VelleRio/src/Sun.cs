@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using AWBLibrary;
 
 namespace VelleRio
@@ -80,15 +81,15 @@ namespace VelleRio
 
         public void SunRiseSet(DateTime pDate, int pDS, double pTZ, double pLongitude, double pLatitude)
         {
-            double DSTZ = (double)pDS + pTZ;
-            CalcRiseAndSet(pDate, RiseOrSetEventType.rise, pLatitude, pLongitude, 90.8333, DSTZ, ref mHorizonSunRise);
-            CalcRiseAndSet(pDate, RiseOrSetEventType.sets, pLatitude, pLongitude, 90.8333, DSTZ, ref mHorizonSunSet);
-            CalcRiseAndSet(pDate, RiseOrSetEventType.rise, pLatitude, pLongitude, 108.0, DSTZ, ref mAstroSunRise);
-            CalcRiseAndSet(pDate, RiseOrSetEventType.sets, pLatitude, pLongitude, 108.0, DSTZ, ref mAstroSunSet);
-            CalcRiseAndSet(pDate, RiseOrSetEventType.rise, pLatitude, pLongitude, 96.0, DSTZ, ref mCivilsunRise);
-            CalcRiseAndSet(pDate, RiseOrSetEventType.sets, pLatitude, pLongitude, 96.0, DSTZ, ref mCivilsunSet);
-            CalcRiseAndSet(pDate, RiseOrSetEventType.rise, pLatitude, pLongitude, 102.0, DSTZ, ref mNauticalSunRise);
-            CalcRiseAndSet(pDate, RiseOrSetEventType.sets, pLatitude, pLongitude, 102.0, DSTZ, ref mNauticalSunSet);
+            double DSTZ = pDS + pTZ;
+            CalcRiseAndSet(pDate, RiseOrSetEventType.rise, pLatitude, pLongitude, gSunZenithStandard, DSTZ, ref mHorizonSunRise);
+            CalcRiseAndSet(pDate, RiseOrSetEventType.sets, pLatitude, pLongitude, gSunZenithStandard, DSTZ, ref mHorizonSunSet);
+            CalcRiseAndSet(pDate, RiseOrSetEventType.rise, pLatitude, pLongitude, gSunZenithAstronomical, DSTZ, ref mAstroSunRise);
+            CalcRiseAndSet(pDate, RiseOrSetEventType.sets, pLatitude, pLongitude, gSunZenithAstronomical, DSTZ, ref mAstroSunSet);
+            CalcRiseAndSet(pDate, RiseOrSetEventType.rise, pLatitude, pLongitude, gSunZenithCivil, DSTZ, ref mCivilsunRise);
+            CalcRiseAndSet(pDate, RiseOrSetEventType.sets, pLatitude, pLongitude, gSunZenithCivil, DSTZ, ref mCivilsunSet);
+            CalcRiseAndSet(pDate, RiseOrSetEventType.rise, pLatitude, pLongitude, gSunZenithNautical, DSTZ, ref mNauticalSunRise);
+            CalcRiseAndSet(pDate, RiseOrSetEventType.sets, pLatitude, pLongitude, gSunZenithNautical, DSTZ, ref mNauticalSunSet);
         }
 
         private void CalcRiseAndSet(DateTime pDate, RiseOrSetEventType pSetOrRise, double pLatitude, double plongitude, double pZenith, double pOffset, ref RiseOrSetEvent pEvent)
@@ -100,10 +101,10 @@ namespace VelleRio
             pEvent.eventTimeMins = 0;
             pEvent.eventTimeStr = "";
             pEvent.eventTimeDbl = 0.0;
-            double N1 = Math.Floor(275.0 * (double)pDate.Month / 9.0);
-            double N2 = Math.Floor((double)(pDate.Month + 9) / 12.0);
-            double N3 = 1.0 + Math.Floor(((double)pDate.Year - 4.0 * Math.Floor((double)pDate.Year / 4.0) + 2.0) / 3.0);
-            double N = N1 - N2 * N3 + (double)pDate.Day - 30.0;
+            double N1 = Math.Floor(275.0 * pDate.Month / 9.0);
+            double N2 = Math.Floor((pDate.Month + 9) / 12.0);
+            double N3 = 1.0 + Math.Floor((pDate.Year - 4.0 * Math.Floor(pDate.Year / 4.0) + 2.0) / 3.0);
+            double N = N1 - N2 * N3 + pDate.Day - 30.0;
             double lngHour = plongitude / 15.0;
             double t;
             if (pSetOrRise == RiseOrSetEventType.rise)
@@ -118,7 +119,7 @@ namespace VelleRio
             double M = 0.9856 * t - 3.289;
             double L = M + 1.916 * Math.Sin(calc.DegreesToRads(M)) + 0.02 * Math.Sin(calc.DegreesToRads(2.0 * M)) + 282.634;
             L = calc.Normalise0to360(L);
-            double RA = 57.29577951308232 * Math.Atan(0.91764 * Math.Tan(L * (Math.PI / 180)));
+            double RA = RADS * Math.Atan(0.91764 * Math.Tan(L * DEGS));
             RA = calc.Normalise0to360(RA);
             double Lquadrant = Math.Floor(L / 90.0) * 90.0;
             double RAquadrant = Math.Floor(RA / 90.0) * 90.0;
@@ -126,11 +127,11 @@ namespace VelleRio
             RA /= 15.0;
             double sinDec = 0.39782 * Math.Sin(calc.DegreesToRads(L));
             double cosDec = Math.Cos(Math.Asin(sinDec));
-            double cosH = (Math.Cos(pZenith * (Math.PI / 180)) - sinDec * Math.Sin(pLatitude * (Math.PI / 180))) / (cosDec * Math.Cos(pLatitude * (Math.PI / 180)));
+            double cosH = (Math.Cos(pZenith * DEGS) - sinDec * Math.Sin(pLatitude * DEGS)) / (cosDec * Math.Cos(pLatitude * DEGS));
             if (cosH > 1.0)
             {
                 pEvent.eventOccurred = false;
-                pEvent.eventTimeStr = "Never Rises";
+                pEvent.eventTimeStr = gNeverRises;
                 pEvent.eventTimeHrs = 0;
                 pEvent.eventTimeMins = 0;
                 pEvent.eventTimeDbl = 0.0;
@@ -138,7 +139,7 @@ namespace VelleRio
             else if (cosH < -1.0)
             {
                 pEvent.eventOccurred = false;
-                pEvent.eventTimeStr = "Never Sets";
+                pEvent.eventTimeStr = gNeverSets;
                 pEvent.eventTimeHrs = 0;
                 pEvent.eventTimeMins = 0;
                 pEvent.eventTimeDbl = 0.0;
@@ -148,11 +149,11 @@ namespace VelleRio
                 double H;
                 if (pSetOrRise == RiseOrSetEventType.rise)
                 {
-                    H = 360.0 - 57.29577951308232 * Math.Acos(cosH);
+                    H = 360.0 - RADS * Math.Acos(cosH);
                 }
                 else
                 {
-                    H = 57.29577951308232 * Math.Acos(cosH);
+                    H = RADS * Math.Acos(cosH);
                 }
 
                 H /= 15.0;
@@ -169,10 +170,10 @@ namespace VelleRio
 
         public void SunRADec(int pDay, int pMonth, int pYear, int p24Hr, int pMins, double pTZ, int pDS, ref double pRA, ref double pDec, ref double pEarthSunDistanceAU)
         {
-            DateTime lDateTime = DateTime.ParseExact(pDay.ToString("00", global::System.Globalization.CultureInfo.InvariantCulture) + pMonth.ToString("00", global::System.Globalization.CultureInfo.InvariantCulture) + pYear.ToString("0000", global::System.Globalization.CultureInfo.InvariantCulture) + p24Hr.ToString("00", global::System.Globalization.CultureInfo.InvariantCulture) + pMins.ToString("00", global::System.Globalization.CultureInfo.InvariantCulture), "ddMMyyyyHHmm", global::System.Globalization.CultureInfo.InvariantCulture);
+            DateTime lDateTime = DateTime.ParseExact(pDay.ToString("00", CultureInfo.InvariantCulture) + pMonth.ToString("00", CultureInfo.InvariantCulture) + pYear.ToString("0000", CultureInfo.InvariantCulture) + p24Hr.ToString("00", CultureInfo.InvariantCulture) + pMins.ToString("00", CultureInfo.InvariantCulture), "ddMMyyyyHHmm", CultureInfo.InvariantCulture);
             DateTime lUTC = calc.LocalToUTC(lDateTime, pTZ, pDS);
-            double lDecimalHour = (double)lUTC.Hour + (double)lUTC.Minute / 60.0;
-            double n = (double)(367 * lUTC.Year - 7 * (lUTC.Year + (lUTC.Month + 9) / 12) / 4 + 275 * lUTC.Month / 9 + lUTC.Day - 730531) - 0.5 + lDecimalHour / 24.0;
+            double lDecimalHour = lUTC.Hour + lUTC.Minute / 60.0;
+            double n = 367 * lUTC.Year - 7 * (lUTC.Year + (lUTC.Month + 9) / 12) / 4 + 275 * lUTC.Month / 9 + lUTC.Day - 730531 - 0.5 + lDecimalHour / 24.0;
             double l = 280.461 + 0.9856474 * n;
             double g = 357.528 + 0.9856003 * n;
             l = calc.Normalise0to360(l);
@@ -180,10 +181,10 @@ namespace VelleRio
             double lambda = l + 1.915 * Math.Sin(calc.DegreesToRads(g)) + 0.02 * Math.Sin(calc.DegreesToRads(2.0 * g));
             pEarthSunDistanceAU = 1.00014 - 0.01671 * Math.Cos(calc.DegreesToRads(g)) - 0.00014 * Math.Cos(calc.DegreesToRads(2.0 * g));
             double epsilon = 23.439 - 4E-07 * n;
-            pRA = 57.29577951308232 * Math.Atan2(Math.Cos(calc.DegreesToRads(epsilon)) * Math.Sin(calc.DegreesToRads(lambda)), Math.Cos(calc.DegreesToRads(lambda)));
+            pRA = RADS * Math.Atan2(Math.Cos(calc.DegreesToRads(epsilon)) * Math.Sin(calc.DegreesToRads(lambda)), Math.Cos(calc.DegreesToRads(lambda)));
             pRA = calc.Normalise0to360(pRA);
             pRA /= 15.0;
-            pDec = 57.29577951308232 * Math.Asin(Math.Sin(calc.DegreesToRads(epsilon)) * Math.Sin(calc.DegreesToRads(lambda)));
+            pDec = RADS * Math.Asin(Math.Sin(calc.DegreesToRads(epsilon)) * Math.Sin(calc.DegreesToRads(lambda)));
         }
     }
 }
