@@ -9,7 +9,7 @@ namespace Astronomy.Tests
         private readonly Calculatiions calc = new Calculatiions();
 
         [Fact]
-        public void Job12_Calculatiions_TimeAndAngleConversions()
+        public void Calculatiions_TimeAndAngleConversions()
         {
             double utHr = 0, utDay = 0;
             int utMin = 0, utMonth = 0, utYear = 0;

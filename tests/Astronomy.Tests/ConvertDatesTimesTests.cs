@@ -7,7 +7,7 @@ namespace Astronomy.Tests
     public class ConvertDatesTimesTests
     {
         [Fact]
-        public void Job02_ConvertDatesTimes_JulianDatesAndTimeStrings()
+        public void ConvertDatesTimes_JulianDatesAndTimeStrings()
         {
             Assert.Equal(2451544.5, ConvertDatesTimes.CalcJulian(new DateTime(2000, 1, 1)));
             Assert.Equal(2451545.0, ConvertDatesTimes.JulianDate(1.5, 1, 2000));

@@ -10,7 +10,7 @@ namespace Astronomy.Tests
         private readonly RADecToAltAzType radec = new RADecToAltAzType();
 
         [Fact]
-        public void Job08_RADecToAltAz_AndBackWithAltAzToRaDec()
+        public void RADecToAltAz_AndBackWithAltAzToRaDec()
         {
             // 1987-04-10 19:21 UT at 38°55'17" N, 77°03'56" W.
             double latitude = calc.HmsToDecimal(38, 55, 17);
@@ -30,7 +30,7 @@ namespace Astronomy.Tests
         }
 
         [Fact]
-        public void Job09_GetRADec12to12AltAz_RowsAreNoonToNoonHours()
+        public void GetRADec12to12AltAz_RowsAreNoonToNoonHours()
         {
             var date = new DateTime(2024, 3, 15);
 
@@ -50,7 +50,7 @@ namespace Astronomy.Tests
         }
 
         [Fact]
-        public void Job09_GetMoon12to12AltAz_AgreesWithMoonRiseAndSet()
+        public void GetMoon12to12AltAz_AgreesWithMoonRiseAndSet()
         {
             // London 2024-03-15 UT: the Moon rose about 08:05 and set after 01:00 on the 16th,
             // so it is up from 12h to 23h and down at 03h..07h next morning.
@@ -71,7 +71,7 @@ namespace Astronomy.Tests
         }
 
         [Fact]
-        public void Job10_ConvertLocalTimeToLST_GreenwichSiderealTime()
+        public void ConvertLocalTimeToLST_GreenwichSiderealTime()
         {
             var st = new SiderialTime();
             double ut = 0, gst = 0, lst = 0;
@@ -101,7 +101,7 @@ namespace Astronomy.Tests
         }
 
         [Fact]
-        public void Job11_Calendar_JulianDayNumbersAndUtToLocal()
+        public void Calendar_JulianDayNumbersAndUtToLocal()
         {
             var cal = new Calendar();
             int year = 0, month = 0;

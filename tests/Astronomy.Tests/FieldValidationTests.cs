@@ -7,7 +7,7 @@ namespace Astronomy.Tests
     public class FieldValidationTests
     {
         [Fact]
-        public void Job14_FieldValidation_KeysDatesTimesNumbersAndTitleCase()
+        public void FieldValidation_KeysDatesTimesNumbersAndTitleCase()
         {
             DateTime date = default;
             int day = 0, month = 0, year = 0, hr = 0, min = 0;
@@ -25,7 +25,7 @@ namespace Astronomy.Tests
         }
 
         [Fact]
-        public void Job15_ValNbrRange_AcceptsBothLimitsWithoutMessage()
+        public void ValNbrRange_AcceptsBothLimitsWithoutMessage()
         {
             // Only the passing branch: a failing value shows a message box.
             Assert.True(FieldValidation.ValNbrRange("Latitude", -90, 90, -90));

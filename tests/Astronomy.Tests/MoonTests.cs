@@ -10,7 +10,7 @@ namespace Astronomy.Tests
         private readonly Moon moon = new Moon();
 
         [Fact]
-        public void Job03_MoonNewFullDates_2024_KeepsOnlyThatYearsPhases()
+        public void MoonNewFullDates_2024_KeepsOnlyThatYearsPhases()
         {
             var dates = new DateTime[30];
             var events = new int[30];
@@ -27,7 +27,7 @@ namespace Astronomy.Tests
         }
 
         [Fact]
-        public void Job04_CalcMoonData_London15March2024()
+        public void CalcMoonData_London15March2024()
         {
             var data = moon.CalcMoonData(15, 3, 2024, 0, 0, 51.5, -0.1, 0);
 

@@ -19,7 +19,7 @@ namespace Astronomy.Tests
                 pExcludeUnknownSize, 5, false, false, true, false, true, false, false);
 
         [Fact]
-        public void Job16_ChkNGC2021Filter_DimmerThanThresholdExcludedUnlessFilterOff()
+        public void ChkNGC2021Filter_DimmerThanThresholdExcludedUnlessFilterOff()
         {
             Assert.False(Filter(12.5, 10, 10, "GAL"));
             Assert.True(Filter(12.5, 10, 10, "GAL", pActive: "N"));

@@ -6,7 +6,7 @@ namespace Astronomy.Tests
     public class NutationTests
     {
         [Fact]
-        public void Job13_NutationAndObliquity_1987April10()
+        public void NutationAndObliquity_1987April10()
         {
             double jd = 2446895.5;
 

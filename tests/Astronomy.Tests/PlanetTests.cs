@@ -21,7 +21,7 @@ namespace Astronomy.Tests
         }
 
         [Fact]
-        public void Job01_CalculatePlanetPosition_Venus_GivesPublishedApparentPlace()
+        public void CalculatePlanetPosition_Venus_GivesPublishedApparentPlace()
         {
             var vsop = Calc(GTypes.EPlanet.Venus, 2448976.5, new DateTime(1992, 12, 20));
 

@@ -12,7 +12,7 @@ namespace Astronomy.Tests
             rs.CalcObjectRiseSetTimes(-0.1, 51.5, 0, 0, new DateTime(2024, 3, 15), pRA, pDec);
 
         [Fact]
-        public void Job07_CalcObjectRiseSetTimes_BetelgeuseAtLondon()
+        public void CalcObjectRiseSetTimes_BetelgeuseAtLondon()
         {
             Calc(5.919, 7.407);
 

@@ -9,7 +9,7 @@ namespace Astronomy.Tests
         private readonly Sun sun = new Sun();
 
         [Fact]
-        public void Job05_SunRiseSet_LondonMidsummer()
+        public void SunRiseSet_LondonMidsummer()
         {
             sun.SunRiseSet(new DateTime(2024, 6, 21), 1, 0, -0.1, 51.5);
 
@@ -47,7 +47,7 @@ namespace Astronomy.Tests
         }
 
         [Fact]
-        public void Job06_SunRADec_MidsummerLocalTime()
+        public void SunRADec_MidsummerLocalTime()
         {
             double ra = 0, dec = 0, au = 0;
 

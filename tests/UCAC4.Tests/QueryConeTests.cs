@@ -35,7 +35,7 @@ public class QueryConeTests : IDisposable
     }
 
     [Fact]
-    public void Job17_QueryCone_ReadsPublishedLayoutAndMovesStarByProperMotion()
+    public void QueryCone_ReadsPublishedLayoutAndMovesStarByProperMotion()
     {
         // 100 mas/yr in RA, -50 mas/yr in Dec, object type 1, double star flag 2.
         WriteStar(10.0, 20.05, 11.5, 1000, -500, 1, 2);
